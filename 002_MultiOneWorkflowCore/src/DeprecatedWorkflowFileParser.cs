@@ -1,13 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using CommLayerInterface;
 
 namespace MultiOneWorkflowCore
 {
     [Obsolete]
     public class DeprecatedWorkflowFileParser : WorkflowFileParserBase
     {
-        protected override void Parse(string fileLocation)
+        protected override void Parse(string fileLocation, CommType commType)
         {
             string fileData = ReadWorkflowFile(fileLocation);
             // For an empty file, no flag is assigned here, so each one keeps the value it already

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using CommLayerInterface;
 using Languages;
+using Resources = Languages.Resources;
 
 namespace MultiOneWorkflowCore
 {

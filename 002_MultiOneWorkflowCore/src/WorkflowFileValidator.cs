@@ -1,4 +1,5 @@
 using CommLayer;
+using CommLayerInterface;
 using Languages;
 using Languages.Resources;
 using System;

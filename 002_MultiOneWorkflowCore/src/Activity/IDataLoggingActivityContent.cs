@@ -70,7 +70,7 @@ namespace MultiOneWorkflowCore.Activity
 
         bool DataLoggingSpecificData { get; set; }
 
-        ConfigurationResult ConfigurationResult { get; set; }
+        DevLayer.Activity.ConfigurationResult ConfigurationResult { get; set; }
 
         List<IFeatureInfo> FeaturesWrittenToDevice { get; set; }
 

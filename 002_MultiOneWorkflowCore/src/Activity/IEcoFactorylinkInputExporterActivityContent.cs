@@ -23,7 +23,7 @@ namespace MultiOneWorkflowCore.Activity
         /// </summary>
         SaveData FeatureConfigFileData { get; set; }
         INodeInfo NodeInfo { get; set; }
-        ConfigurationResult ConfigurationResult { get; set; }
+        DevLayer.Activity.ConfigurationResult ConfigurationResult { get; set; }
         void SetCurrentStep(string step);
     }
 }

@@ -63,7 +63,7 @@ namespace MultiOneWorkflowCore.Activity
 
         ICommunicationManager CommunicationManager { get; set; }
 
-        ConfigurationResult ConfigurationResult { get; set; }
+        DevLayer.Activity.ConfigurationResult ConfigurationResult { get; set; }
 
         void SetCurrentStep(string step);
 

@@ -22,7 +22,7 @@ namespace MultiOneWorkflowCore.Factories
 
          switch (workflowStorage.CommunicationType)
          {
-            case CommType.CommDali:
+            case CommType.Dali:
             {
                // The wired bus uses the scheduler workflow only when a schedule file path is set.
                // A null or empty path selects the normal workflow.
@@ -30,7 +30,7 @@ namespace MultiOneWorkflowCore.Factories
             }
             break;
 
-            case CommType.CommNFC:
+            case CommType.NFC:
             {
                _currentStateMachineFactory = new NfcCliStateMachineFactory();
             }

@@ -15,7 +15,7 @@ namespace MultiOneWorkflowCore.Factories
             // so a run that never sets them reports failure.
             var workflowStorage = new WorkflowStorage()
             {
-                CommunicationType = CommType.NONE,
+                CommunicationType = CommType.None,
                 FileLocation = null,
                 WorkflowConfiguration = new WorkflowConfiguration()
                 {

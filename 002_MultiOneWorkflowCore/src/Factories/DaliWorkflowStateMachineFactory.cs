@@ -133,7 +133,7 @@ namespace MultiOneWorkflowCore.Factories
                 OnFailure = STOP
             });
 
-            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.DALI))
+            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.Dali))
             {
                 OnSuccess = GET_DEVICE_PROPERTIES,
                 OnFailure = STOP,

@@ -27,7 +27,7 @@ namespace MultiOneWorkflowCore.Factories
 
             switch (workflowStorage.ConfigurationMode)
             {
-                case DeviceConfigurationMode.PreSingleShot:
+                case DeviceConfigurationMode.Unlimited:
                 case DeviceConfigurationMode.BatchSize:
                     return new WorkflowExecutor(stateMachine);
 

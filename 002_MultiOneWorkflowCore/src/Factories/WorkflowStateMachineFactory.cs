@@ -37,7 +37,7 @@ namespace MultiOneWorkflowCore.Factories
                         _currentStateMachineFactory = new DaliWorkflowStateMachineFactory();
                     }
                     break;
-                case CommType.Nfc:
+                case CommType.NFC:
                     if (deviceConfigurationMode == DeviceConfigurationMode.SingleShot)
                     {
                         _currentStateMachineFactory = new NfcWorkflowSingleShotStateMachineFactory();
