@@ -458,7 +458,12 @@ namespace MultiOneWorkflowCore
         /// <summary>
         /// Step: A loop has been detected in the single shot file
         /// </summary>
-        InifiniteLoopSingleShot
+        InifiniteLoopSingleShot,
+
+        /// <summary>
+        /// Step: The MultiOne Printer tool is not installed.
+        /// </summary>
+        PrinterModuleError
 
     }
 }

@@ -66,11 +66,110 @@ namespace MultiOneWorkflowCore {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Serialize view models.
+        /// </summary>
+        internal static string CityTouchClientSerializeViewmodelsActivityReadableName {
+            get {
+                return ResourceManager.GetString("CityTouchClientSerializeViewmodelsActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DALI factory new.
+        /// </summary>
+        internal static string DaliFactoryNewActivityReadableName {
+            get {
+                return ResourceManager.GetString("DaliFactoryNewActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Data logging.
+        /// </summary>
+        internal static string DataLoggingActivityReadableName {
+            get {
+                return ResourceManager.GetString("DataLoggingActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The data logging file &apos;{0}&apos; could not be written..
+        /// </summary>
+        internal static string DataLoggingActivity_WriteError {
+            get {
+                return ResourceManager.GetString("DataLoggingActivity_WriteError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to EcoFactoryLink export.
+        /// </summary>
+        internal static string EcoFactorylinkInputExporterActivityReadableName {
+            get {
+                return ResourceManager.GetString("EcoFactorylinkInputExporterActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate and export label data.
+        /// </summary>
+        internal static string GenerateAndExportLabelDataActivityReadableName {
+            get {
+                return ResourceManager.GetString("GenerateAndExportLabelDataActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get device properties.
+        /// </summary>
+        internal static string GetDevicePropertiesActivityReadableName {
+            get {
+                return ResourceManager.GetString("GetDevicePropertiesActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Batch.
         /// </summary>
         internal static string LabelBatchNumber {
             get {
                 return ResourceManager.GetString("LabelBatchNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prepare system.
+        /// </summary>
+        internal static string PrepareSystemActivityReadableName {
+            get {
+                return ResourceManager.GetString("PrepareSystemActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The MultiOne Printer tool is not installed..
+        /// </summary>
+        internal static string PrepareSystemActivity_PrinterToolNotFound {
+            get {
+                return ResourceManager.GetString("PrepareSystemActivity_PrinterToolNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The workflow file &apos;{0}&apos; does not hold all mandatory settings of the selected protocol..
+        /// </summary>
+        internal static string PrepareSystemActivity_WorkflowFileIncomplete {
+            get {
+                return ResourceManager.GetString("PrepareSystemActivity_WorkflowFileIncomplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        internal static string StopActivityReadableName {
+            get {
+                return ResourceManager.GetString("StopActivityReadableName", resourceCulture);
             }
         }
     }
