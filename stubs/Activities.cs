@@ -105,10 +105,10 @@ namespace Activities
 
         /// <summary>
         /// Waits for the operator: without user input the answer is Continue at once; otherwise the
-        /// action set on the content is taken and set back to None. A stop of the executor ends the
-        /// wait as Cancel.
+        /// action set on the content is taken and set back to None, and a condition that comes true
+        /// ends the wait as Continue. A stop of the executor ends the wait as Cancel.
         /// </summary>
-        protected UserAction WaitForUserAction()
+        protected UserAction WaitForUserAction(Func<bool> condition = null)
         {
             if (!_waitForUserInput)
             {
@@ -122,6 +122,11 @@ namespace Activities
                 {
                     _content.UserAction = UserAction.None;
                     return action;
+                }
+
+                if (condition != null && condition())
+                {
+                    return UserAction.Continue;
                 }
 
                 Thread.Sleep(USER_INPUT_POLL_MILLISECONDS);

@@ -56,9 +56,9 @@ namespace MultiOneWorkflowCore.Tests
         /// <summary>
         /// The records of each data logging file, by file name.
         /// </summary>
-        public XElement[][] DataLogFiles()
+        public XElement[][] DataLogFiles(string folder = null)
         {
-            return Directory.GetFiles(DataLogFolder).OrderBy(f => f).Select(f => XDocument.Load(f).Root.Elements("Datalogging").ToArray()).ToArray();
+            return Directory.GetFiles(folder ?? DataLogFolder).OrderBy(f => f).Select(f => XDocument.Load(f).Root.Elements("Datalogging").ToArray()).ToArray();
         }
 
         public void Dispose()

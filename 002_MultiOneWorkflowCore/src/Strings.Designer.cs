@@ -48,6 +48,15 @@ namespace MultiOneWorkflowCore {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add specific label data.
+        /// </summary>
+        internal static string AddSpecificLabelDataActivityReadableName {
+            get {
+                return ResourceManager.GetString("AddSpecificLabelDataActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to {0} {1}.
         /// </summary>
         internal static string ApplicationVersion {
@@ -71,6 +80,15 @@ namespace MultiOneWorkflowCore {
         internal static string CityTouchClientSerializeViewmodelsActivityReadableName {
             get {
                 return ResourceManager.GetString("CityTouchClientSerializeViewmodelsActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configure batch.
+        /// </summary>
+        internal static string ConfigureBatchActivityReadableName {
+            get {
+                return ResourceManager.GetString("ConfigureBatchActivityReadableName", resourceCulture);
             }
         }
         
@@ -102,6 +120,24 @@ namespace MultiOneWorkflowCore {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Done, connect next device.
+        /// </summary>
+        internal static string DoneAndConnectNextDeviceActivityReadableName {
+            get {
+                return ResourceManager.GetString("DoneAndConnectNextDeviceActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Done, wait for the device to leave.
+        /// </summary>
+        internal static string DoneAndWaitForDeviceLeaveActivityReadableName {
+            get {
+                return ResourceManager.GetString("DoneAndWaitForDeviceLeaveActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to EcoFactoryLink export.
         /// </summary>
         internal static string EcoFactorylinkInputExporterActivityReadableName {
@@ -111,11 +147,38 @@ namespace MultiOneWorkflowCore {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Finish batch.
+        /// </summary>
+        internal static string FinishBatchActivityReadableName {
+            get {
+                return ResourceManager.GetString("FinishBatchActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Generate and export label data.
         /// </summary>
         internal static string GenerateAndExportLabelDataActivityReadableName {
             get {
                 return ResourceManager.GetString("GenerateAndExportLabelDataActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate label image.
+        /// </summary>
+        internal static string GenerateLabelImageActivityReadableName {
+            get {
+                return ResourceManager.GetString("GenerateLabelImageActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The label field &apos;{0}&apos; has no value..
+        /// </summary>
+        internal static string GenerateLabelImageActivity_FieldWithoutValue {
+            get {
+                return ResourceManager.GetString("GenerateLabelImageActivity_FieldWithoutValue", resourceCulture);
             }
         }
         
@@ -165,11 +228,74 @@ namespace MultiOneWorkflowCore {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Printing.
+        /// </summary>
+        internal static string PrintingActivityReadableName {
+            get {
+                return ResourceManager.GetString("PrintingActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The label could not be printed on &apos;{0}&apos;..
+        /// </summary>
+        internal static string PrintingActivity_PrintingFailed {
+            get {
+                return ResourceManager.GetString("PrintingActivity_PrintingFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Stop.
         /// </summary>
         internal static string StopActivityReadableName {
             get {
                 return ResourceManager.GetString("StopActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique ID check.
+        /// </summary>
+        internal static string UniqueIdCheckActivityReadableName {
+            get {
+                return ResourceManager.GetString("UniqueIdCheckActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Validate direct printer.
+        /// </summary>
+        internal static string ValidateDirectPrinterActivityReadableName {
+            get {
+                return ResourceManager.GetString("ValidateDirectPrinterActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The printer &apos;{0}&apos; is not available..
+        /// </summary>
+        internal static string ValidateDirectPrinterActivity_PrinterNotFound {
+            get {
+                return ResourceManager.GetString("ValidateDirectPrinterActivity_PrinterNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wait for connected device.
+        /// </summary>
+        internal static string WaitForConnectedDeviceActivityReadableName {
+            get {
+                return ResourceManager.GetString("WaitForConnectedDeviceActivityReadableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wait for device.
+        /// </summary>
+        internal static string WaitForDeviceActivityReadableName {
+            get {
+                return ResourceManager.GetString("WaitForDeviceActivityReadableName", resourceCulture);
             }
         }
     }
