@@ -29,12 +29,15 @@ namespace MultiOneWorkflowCore.Tests
             return storage;
         }
 
+        /// <summary>
+        /// The number of the last job the test queue took.
+        /// </summary>
         private static int PrintedJobs()
         {
             var lpstat = Process.Start(new ProcessStartInfo("lpstat", $"-W all -o {TEST_PRINTER}") { RedirectStandardOutput = true, UseShellExecute = false });
             string output = lpstat.StandardOutput.ReadToEnd();
             lpstat.WaitForExit();
-            return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+            return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(job => int.Parse(job.Split(' ')[0].Substring(TEST_PRINTER.Length + 1))).DefaultIfEmpty(0).Max();
         }
 
         [Fact]
