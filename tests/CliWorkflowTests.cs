@@ -51,6 +51,7 @@ namespace MultiOneWorkflowCore.Tests
                 Assert.Equal("Successful", record.Descendants("ConfigurationResult").Single().Value);
                 Assert.Equal("350", record.Descendants("OutputCurrent").Single().Value);
                 Assert.Equal("True", record.Descendants("Verify").Single().Value);
+                Assert.StartsWith("Zentevik MultiOne Workflow ", record.Descendants("WorkflowVersion").Single().Value);
             }
         }
 

@@ -133,7 +133,7 @@ namespace MultiOneWorkflowCore.Activity
             }
 
             DataloggingWorkflowConfiguration workflow = data.WorkflowConfiguration;
-            workflow.WorkflowVersion = typeof(DataLoggingActivity).Assembly.GetName().Version.ToString();
+            workflow.WorkflowVersion = WorkflowUtility.GetVersion();
             workflow.WorkflowType = _activityContent.ConfigurationType.ToString();
             workflow.FileLocation = _activityContent.WorkflowConfigurationFileLocation ?? string.Empty;
             WorkflowConfiguration configuration = _activityContent.WorkflowConfiguration;
