@@ -89,7 +89,7 @@ namespace CommLayer
 
         public IDevice ReadDevice(IDevice device)
         {
-            return ReadBus().FirstOrDefault(d => d.UniqueId == device.UniqueId);
+            return Find(ReadBus(), device);
         }
 
         public void WriteFeatureItem(IDevice device, FeatureItem item)
@@ -110,7 +110,7 @@ namespace CommLayer
         private void Change(IDevice device, Action<Device> change)
         {
             List<Device> bus = ReadBus();
-            Device onBus = bus.FirstOrDefault(d => d.UniqueId == device.UniqueId);
+            Device onBus = Find(bus, device);
             if (onBus == null)
             {
                 throw new IOException($"The device '{device.UniqueId}' does not answer.");
@@ -118,6 +118,15 @@ namespace CommLayer
 
             change(onBus);
             File.WriteAllLines(_deviceFile, bus.SelectMany(d => new[] { DEVICE_BLOCK }.Concat(d.Lines.Select(l => $"{l.Key} = {l.Value}"))));
+        }
+
+        /// <summary>
+        /// The device with that unique ID, else the one device on the bus in its place (a driver
+        /// put in place of the last one answers at its address); null when none or two answer.
+        /// </summary>
+        private static Device Find(List<Device> bus, IDevice device)
+        {
+            return bus.FirstOrDefault(d => d.UniqueId == device.UniqueId) ?? (bus.Count == 1 ? bus[0] : null);
         }
 
         private List<Device> ReadBus()

@@ -52,6 +52,8 @@ namespace Scheduler.Activity
 
         IDevice WriteDevice { get; set; }
 
+        ConfigurationResult ConfigurationResult { get; set; }
+
         Dictionary<ScheduleFileTypes, Schedule> Schedules { get; set; }
     }
 
@@ -132,6 +134,7 @@ namespace Scheduler.Activity
         protected override void RunActivity()
         {
             Content.SetCurrentStep("RunSchedule");
+            Content.ConfigurationResult = ConfigurationResult.Failed;
             IDevice device = CurrentDevice(Content.CommunicationManager, Content.WriteDevice);
             if (device == null)
             {
@@ -155,6 +158,9 @@ namespace Scheduler.Activity
                 Fail("ErrorWhileExecutingSchedule", ComponentStrings.FeaturesHandler_Activity_ReadWriteFeatureDataActivity_WriteFailure);
                 return;
             }
+
+            Content.WriteDevice = device;
+            Content.ConfigurationResult = ConfigurationResult.Successful;
 
             Succeed();
         }

@@ -16,12 +16,12 @@ namespace MultiOneWorkflowCore.Tests
     {
         private const string TEST_PRINTER = "LabelPrinter";
 
-        private static WorkflowStorage Storage(Bench bench, CommType protocol, DeviceConfigurationMode mode)
+        private static WorkflowStorage Storage(Bench bench, CommType protocol, DeviceConfigurationMode mode, bool identifyAlways = true)
         {
             WorkflowStorage storage = new WorkflowStorageFactory().GetWorkflowStorage();
             storage.CommunicationType = protocol;
             storage.ConfigurationMode = mode;
-            storage.WorkflowConfiguration.IdentifyAlways = true;
+            storage.WorkflowConfiguration.IdentifyAlways = identifyAlways;
             storage.FileLocation = bench.FeatureFile;
             storage.SelectedPort = bench.DeviceFile;
             storage.DataLoggingEnabled = true;
@@ -83,15 +83,17 @@ namespace MultiOneWorkflowCore.Tests
         }
 
         [Fact]
-        public void DaliUnlimitedConfiguresEachConnectedDevice()
+        public void DaliUnlimitedWithoutIdentifyAlwaysConfiguresEachConnectedDevice()
         {
             using (var bench = new Bench())
             {
-                WorkflowStorage storage = Storage(bench, CommType.Dali, DeviceConfigurationMode.Unlimited);
+                WorkflowStorage storage = Storage(bench, CommType.Dali, DeviceConfigurationMode.Unlimited, false);
+                string firstDevice = null;
                 var gui = new Operator(storage)
                     .On(Step.WaitForConnectedDevice, s => s.DeviceConnected = true)
                     .On(Step.DoneAndConnectNextDevice, s =>
                     {
+                        firstDevice = File.ReadAllText(bench.DeviceFile);
                         bench.Write("devices.txt", Bench.Device("2"));
                         s.UserAction = UserAction.Continue;
                     })
@@ -100,6 +102,7 @@ namespace MultiOneWorkflowCore.Tests
 
                 gui.Run(new WorkflowExecutorFactory().GetExecutor(storage));
 
+                Assert.Contains("AOC.OutputCurrent [mA] = 350", firstDevice);
                 Assert.Equal("350", bench.DeviceValue("AOC.OutputCurrent"));
                 Assert.Equal(2, gui.Steps.Count(step => step == Step.WriteFeatureData));
                 Assert.Equal(new[] { 1, 1 }, bench.DataLogFiles().Select(records => records.Length).ToArray());
@@ -107,7 +110,7 @@ namespace MultiOneWorkflowCore.Tests
         }
 
         [Fact]
-        public void DaliSingleShotSelectsTheFileThenConfiguresOneDevice()
+        public void DaliSingleShotConfiguresOneDeviceThenRunsTheScheduleOnTheNext()
         {
             using (var bench = new Bench())
             {
@@ -128,26 +131,20 @@ namespace MultiOneWorkflowCore.Tests
 
                 Assert.Equal(ExecutionDone.WorkflowSingleShot, singleShot.ExecutionDone);
                 Assert.Equal("350", bench.DeviceValue("AOC.OutputCurrent"));
-            }
-        }
 
-        [Fact]
-        public void DaliSingleShotIdentifyRunsOnlyTheSchedule()
-        {
-            using (var bench = new Bench())
-            {
-                WorkflowStorage storage = Storage(bench, CommType.Dali, DeviceConfigurationMode.SingleShot);
+                bench.Write("devices.txt", Bench.Device("2", "Other driver"));
                 storage.ConfigurationType = DeviceConfigurationType.Identify;
                 storage.SingleShotSchedulerFileLocation = bench.Write("schedule.txt", "AOC.OutputCurrent [mA] = 500\n");
-                var gui = new Operator(storage)
+                var identify = new Operator(storage)
                     .On(Step.WaitForConnectedDevice, s => s.DeviceConnected = true)
                     .On(Step.DoneAndConnectNextDevice, UserAction.Continue);
-
-                gui.Run(new WorkflowExecutorFactory().GetExecutor(storage, false, ExecutionDone.Nothing));
+                identify.Run(new WorkflowExecutorFactory().GetExecutor(storage, false, ExecutionDone.Nothing));
 
                 Assert.Equal("500", bench.DeviceValue("AOC.OutputCurrent"));
-                Assert.DoesNotContain(Step.WriteFeatureData, gui.Steps);
-                Assert.Equal("Identify", bench.DataLogFiles().Single().Single().Descendants("WorkflowType").Single().Value);
+                Assert.DoesNotContain(Step.WriteFeatureData, identify.Steps);
+                XElement record = bench.DataLogFiles().SelectMany(records => records).Single(r => r.Descendants("WorkflowType").Single().Value == "Identify");
+                Assert.Equal("Other driver", record.Descendants("DeviceName").Single().Value);
+                Assert.Equal("Successful", record.Descendants("ConfigurationResult").Single().Value);
             }
         }
 
