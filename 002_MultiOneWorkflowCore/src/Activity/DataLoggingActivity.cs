@@ -88,8 +88,9 @@ namespace MultiOneWorkflowCore.Activity
 
                     return _activityContent.DataLoggingBatchFileName;
                 case DataLoggingFileGenerationFrequency.PerWeek:
-                    int week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-                    return $"{FILE_PREFIX}{now:yyyy}_W{week:00}.xml";
+                    // ISO 8601: the year and week of the week's Thursday, so a week never spans two files.
+                    DateTime thursday = now.Date.AddDays(3 - ((int)now.DayOfWeek + 6) % 7);
+                    return $"{FILE_PREFIX}{thursday:yyyy}_W{(thursday.DayOfYear - 1) / 7 + 1:00}.xml";
                 case DataLoggingFileGenerationFrequency.PerMonth:
                     return $"{FILE_PREFIX}{now:yyyy-MM}.xml";
                 default:
