@@ -79,14 +79,15 @@ namespace MultiOneWorkflowCore.Tests
                 string exportFolder = Directory.CreateDirectory(Path.Combine(bench.Folder, "efl")).FullName;
                 WorkflowStorage storage = Storage(bench, CommType.NFC);
                 storage.WorkflowConfigurationFileLocation = bench.Write("nfc.txt", $"CheckDeviceModel = true\nEcoFactoryLinkOutputLocation = {exportFolder}\n");
+                storage.FileLocation = bench.Write("features.txt", $"DeviceName = {Bench.DEVICE_NAME}\nAOC.OutputCurrent [mA] = 350\nCLO.Level [%] = 12,5\n");
 
                 Run(storage);
 
                 Assert.Equal(ExitCode.Success, storage.LastExitCode);
                 Assert.Equal("350", bench.DeviceValue("AOC.OutputCurrent"));
                 string[] csv = File.ReadAllLines(Path.Combine(exportFolder, "0011223344556677.csv"));
-                Assert.Equal("Result,File AOC.OutputCurrent,File CLO.Enabled,AOC OutputCurrent,CLO Enabled,", csv[0]);
-                Assert.Equal("Successful,350,true,350,true,", csv[2]);
+                Assert.Equal("Result,File AOC.OutputCurrent,File CLO.Level,AOC OutputCurrent,CLO Level,", csv[0]);
+                Assert.Equal("Successful,350,\"12,5\",350,\"12,5\",", csv[2]);
                 Assert.Equal("NFC", bench.DataLogFiles().Single().Single().Descendants("Protocol").Single().Value);
             }
         }

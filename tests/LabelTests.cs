@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using MultiOneWorkflowCore;
 using Xunit;
@@ -42,6 +43,17 @@ namespace MultiOneWorkflowCore.Tests
             }
 
             Assert.Equal(MultiOnePrinterExitCode.Success, LabelPrinters.Print(TEST_PRINTER, label, content));
+
+            string tool = Path.Combine(Path.GetDirectoryName(typeof(LabelPrinters).Assembly.Location), "..", "Philips MultiOne Printer", "MultiOnePrinter.exe");
+            File.Move(tool, tool + ".moved");
+            try
+            {
+                Assert.Equal(MultiOnePrinterExitCode.ApplicationFailure, LabelPrinters.Print(TEST_PRINTER, label, content));
+            }
+            finally
+            {
+                File.Move(tool + ".moved", tool);
+            }
         }
 
         [Fact]

@@ -141,8 +141,8 @@ namespace MultiOneWorkflowCore
                 if (File.Exists(imageFilePath))
                 {
                     // The file is copied into memory so the Bitmap does not keep the file locked;
-                    // GDI+ needs the source stream for the Bitmap's lifetime, and disposing it
-                    // here leaves the Bitmap to rely on data already decoded.
+                    // GDI+ needs the source stream for the Bitmap's lifetime, so a copy that does
+                    // not depend on the stream is returned.
                     using (MemoryStream memory = new MemoryStream())
                     {
                         using (FileStream stream = new FileStream(imageFilePath, FileMode.Open, FileAccess.Read))
@@ -150,7 +150,10 @@ namespace MultiOneWorkflowCore
                             stream.CopyTo(memory);
                         }
 
-                        return new Bitmap(memory);
+                        using (Bitmap image = new Bitmap(memory))
+                        {
+                            return new Bitmap(image);
+                        }
                     }
                 }
             }
@@ -188,8 +191,8 @@ namespace MultiOneWorkflowCore
             }
 
             // Any nonzero tool exit code is cast straight to the enum, so codes outside the
-            // defined values pass through unnamed; a missing executable reports the previous
-            // call's code.
+            // defined values pass through unnamed; a missing or timed out executable reports
+            // ApplicationFailure.
             return (MultiOnePrinterExitCode)LastExitCode;
         }
 
@@ -268,28 +271,37 @@ namespace MultiOneWorkflowCore
             if (!File.Exists(multiOnePrinterExeFile))
             {
                 output = string.Empty;
+                LastExitCode = (int)MultiOnePrinterExitCode.ApplicationFailure;
                 return false;
             }
 
             // The /v fatal option is always appended after the caller's arguments.
             var startInfo = new ProcessStartInfo(multiOnePrinterExeFile, $"{arguments} /v fatal");
-            var process = new Process();
-            startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            startInfo.UseShellExecute = false;
-            startInfo.RedirectStandardOutput = true;
-            startInfo.CreateNoWindow = true;
+            using (var process = new Process())
+            {
+                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                startInfo.UseShellExecute = false;
+                startInfo.RedirectStandardOutput = true;
+                startInfo.CreateNoWindow = true;
 
-            process.StartInfo = startInfo;
-            process.Start();
-            // The wait is capped at three seconds; reading ExitCode afterwards throws if the tool
-            // is still running.
-            process.WaitForExit(3000);
-            // Output is read only after the wait, so a tool writing more than the pipe buffer
-            // blocks until the timeout expires.
-            output = process.StandardOutput.ReadToEnd();
-            LastExitCode = process.ExitCode;
+                process.StartInfo = startInfo;
+                process.Start();
+                // Output is read while waiting, so a tool writing more than the pipe buffer does
+                // not block; the wait is capped at three seconds and a tool still running then
+                // counts as failed.
+                var outputReading = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(3000))
+                {
+                    output = string.Empty;
+                    LastExitCode = (int)MultiOnePrinterExitCode.ApplicationFailure;
+                    return false;
+                }
 
-            return process.ExitCode == (int)MultiOnePrinterExitCode.Success;
+                output = outputReading.Result;
+                LastExitCode = process.ExitCode;
+
+                return process.ExitCode == (int)MultiOnePrinterExitCode.Success;
+            }
         }
 
         /// <summary>

@@ -9,9 +9,9 @@ namespace MultiOneWorkflowCore
         public static string GetVersion()
         {
             string app = "Zentevik MultiOne Workflow";
-            // GetEntryAssembly can return null when there is no managed entry point, for example
-            // under some test hosts.
-            string version = Assembly.GetEntryAssembly().GetName().Version.ToString();
+            // GetEntryAssembly is null when there is no managed entry point, for example under some
+            // test hosts; the version of this library is given then.
+            string version = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version.ToString();
             return string.Format(Strings.ApplicationVersion, app, version);
         }
     }

@@ -220,14 +220,12 @@ namespace MultiOneWorkflowCore.Factories
                 OnRetry = CONVERT_FEATURE_DATA,
             });
 
-            // Unlike its neighbours, a skip here goes straight to WAIT_FOR_CONNECTED_DEVICE
-            // without a logging pass.
             stateMachine.AddTransition(READ_FEATURE_DATA, new Transition(new ReadFeatureDataActivity(workflowStorage, waitForUserInput))
             {
                 OnSuccess = RESET_SHORTADDRESS,
                 OnFailure = STOP,
                 OnCancel = DATA_LOGGING_ON_CANCEL,
-                OnSkip = WAIT_FOR_CONNECTED_DEVICE,
+                OnSkip = DATA_LOGGING_WAIT_FOR_DEVICE,
                 OnRetry = READ_FEATURE_DATA,
             });
 

@@ -95,17 +95,15 @@ namespace MultiOneWorkflowCore.Factories
 
                     if (!string.IsNullOrEmpty(prefix))
                     {
-                        _nameHeader += prefix + " " + serializedFeatureItemData.ItemName + SEPARATOR;
+                        _nameHeader += Field(prefix + " " + serializedFeatureItemData.ItemName) + SEPARATOR;
                     }
                     else
                     {
-                        _nameHeader += serializedFeatureItemData.ItemName + SEPARATOR;
+                        _nameHeader += Field(serializedFeatureItemData.ItemName) + SEPARATOR;
                     }
 
-                    _unitHeader += itemunit + SEPARATOR;
-                    // Values are not quoted or escaped, so a value containing a comma or a line
-                    // break shifts the columns.
-                    _data += serializedFeatureItemData.ItemValue + SEPARATOR;
+                    _unitHeader += Field(itemunit) + SEPARATOR;
+                    _data += Field(serializedFeatureItemData.ItemValue) + SEPARATOR;
 
                 }
                 else
@@ -123,6 +121,20 @@ namespace MultiOneWorkflowCore.Factories
                     
                 }
             }
+        }
+
+        /// <summary>
+        /// Quotes a field holding the separator, a quote or a line break, doubling its quotes, so
+        /// it stays one column.
+        /// </summary>
+        private static string Field(string value)
+        {
+            if (value == null || value.IndexOfAny(new[] { SEPARATOR, '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 
