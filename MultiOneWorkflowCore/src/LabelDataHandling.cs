@@ -17,12 +17,10 @@ namespace MultiOneWorkflowCore
         /// <returns>Collection of labels embedded with the workflow</returns>
         public static List<string> GetLabelsFromResource()
         {
-            // The intermediate array is only materialised for the projection; names come back
-            // without the resource prefix and extension, for example
+            // Names come back without the resource prefix and extension, for example
             // MultiOneWorkflowCore.Resources.Small.label becomes Small.
             return Assembly.GetExecutingAssembly().GetManifestResourceNames()
                     .Where(x => x.EndsWith(".label"))
-                    .ToArray()
                     .Select(RemoveExtensions)
                     .ToList();
         }
@@ -39,8 +37,7 @@ namespace MultiOneWorkflowCore
             // Only resources ending in .label are considered, so other embedded files can never be
             // returned by name.
             var resources = assembly.GetManifestResourceNames()
-                                .Where(x => x.EndsWith(".label"))
-                                .ToArray();
+                                .Where(x => x.EndsWith(".label"));
             string resourceLabelName = string.Empty;
             foreach (var resource in resources)
             {

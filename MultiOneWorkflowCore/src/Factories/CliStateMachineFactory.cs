@@ -26,7 +26,7 @@ namespace MultiOneWorkflowCore.Factories
             {
                // The wired bus uses the scheduler workflow only when a schedule file path is set.
                // A null or empty path selects the normal workflow.
-               _currentStateMachineFactory = string.IsNullOrEmpty(workflowStorage.SchedulerFileLocation) ? (IAbstractStateMachineFactory) new DaliCliStateMachineFactory() : new DaliCliSchedulerStateMachineFactory();
+               _currentStateMachineFactory = string.IsNullOrEmpty(workflowStorage.SchedulerFileLocation) ? new DaliCliStateMachineFactory() : new DaliCliSchedulerStateMachineFactory();
             }
             break;
 
